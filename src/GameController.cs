@@ -477,12 +477,12 @@ public class GameController : MonoBehaviour
         {
             if (GameParams.Instance.gameType == "falling")
             {
-                Social.ReportScore(long.Parse(sesion_score.ToString()), "LEADERBOARD_ID_FALLING", (bool success) => {
+                Social.ReportScore(long.Parse(sesion_score.ToString()), GPGSIds.leaderboard_falling_cookie, (bool success) => {
                     Debug.Log(success ? "Reported score successfully" : "Failed to report score");
                 });
             }
             else {
-                Social.ReportScore(long.Parse(sesion_score.ToString()), "LEADERBOARD_ID_NOFALLING", (bool success) => {
+                Social.ReportScore(long.Parse(sesion_score.ToString()), GPGSIds.leaderboard_static_cookie, (bool success) => {
                     Debug.Log(success ? "Reported score successfully" : "Failed to report score");
                 });
             }
@@ -513,7 +513,7 @@ public class GameController : MonoBehaviour
             bonus = true;
             // destroyLine counts down once per spawned chip, and the spawn where it equals
             // bonusCell becomes the bonus chip.
-            bonusCell = (int)Random.Range(0f, destroyLine);
+            bonusCell = (int)Random.Range(0f, destroyLine) + 1;
         }
         for (int i = 0; i < desk_width; i++)
         {

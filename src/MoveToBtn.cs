@@ -6,7 +6,8 @@ public class MoveToBtn : MonoBehaviour
     public static AsyncOperation game;
 
     /// <summary>
-    /// Lets the pending load activate. type is ignored, and game must be non-null first.
+    /// Lets the load that ScenesPreloader.loadScene started activate. type is ignored, and a load must have
+    /// been started first.
     /// </summary>
     public void moveTo(string type) {
         game.allowSceneActivation = true;

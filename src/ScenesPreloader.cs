@@ -18,6 +18,7 @@ public class ScenesPreloader : MonoBehaviour
             anim.SetBool("play", true);
             scene = SceneManager.LoadSceneAsync(type);
             scene.allowSceneActivation = false;
+            MoveToBtn.game = scene;
             loading = true;
         }
     }
