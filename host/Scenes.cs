@@ -23,79 +23,79 @@ public static class Scenes
 
     static void Logo()
     {
-        LogoController logo = Add<LogoController>(new GameObject("logo"));
+        LogoController logo = new GameObject("logo").AddComponent<LogoController>();
         // A private [SerializeField], set as the inspector does.
-        typeof(LogoController).GetField("sound", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(logo, Add<AudioSource>(logo.gameObject));
+        typeof(LogoController).GetField("sound", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(logo, logo.gameObject.AddComponent<AudioSource>());
         Preloader();
     }
 
     static void Menu()
     {
-        Add<GPSConnect>(new GameObject("gps"));
-        GameModeController modes = Add<GameModeController>(new GameObject("modes"));
-        Add<Animator>(modes.gameObject);
+        new GameObject("gps").AddComponent<GPSConnect>();
+        GameModeController modes = new GameObject("modes").AddComponent<GameModeController>();
+        modes.gameObject.AddComponent<Animator>();
         modes.fallingBtn = Button("falling", modes.transform);
         modes.nofallingBtn = Button("nofalling", modes.transform);
-        SoundBtn sound = Add<SoundBtn>(Button("sound", null));
+        SoundBtn sound = Button("sound", null).AddComponent<SoundBtn>();
         sound.spriteOn = new Sprite { name = "soundOn" };
         sound.spriteOff = new Sprite { name = "soundOff" };
-        Add<Animator>(Add<InfoController>(Button("info", null)).gameObject);
-        Add<LeaderBoardController>(Button("leaderboard", null));
+        GameObject info = Button("info", null);
+        info.AddComponent<InfoController>();
+        info.AddComponent<Animator>();
+        Button("leaderboard", null).AddComponent<LeaderBoardController>();
         Preloader();
     }
 
     static void Game()
     {
-        GameController game = Add<GameController>(new GameObject("game"));
+        GameController game = new GameObject("game").AddComponent<GameController>();
         // In the order Start reads them: timer, drop, double, then eat sound.
         for (int i = 0; i < 4; i++)
-            Add<AudioSource>(game.gameObject);
+            game.gameObject.AddComponent<AudioSource>();
         game.eatAudio = new[] { new AudioClip { name = "eat" } };
         game.fieldLayer = new GameObject("field");
         game.fieldPrefab = Prefab("fieldCell");
         game.chipsPrefab = Prefab("chip");
-        Cell cell = Add<Cell>(game.chipsPrefab);
+        Cell cell = game.chipsPrefab.AddComponent<Cell>();
         cell.sprites = Sprites("cookie0", "cookie1", "cookie2", "cookie3", "cookie4");
         cell.bonusSprites = Sprites("x2", "x3", "t15", "t30");
-        Add<BoxCollider2D>(game.chipsPrefab).size = new Vector2(50, 50);
+        game.chipsPrefab.AddComponent<BoxCollider2D>().size = new Vector2(50, 50);
         GameObject bonus = Prefab("bonus");
         bonus.transform.parent = game.chipsPrefab.transform;
         game.scorePrefab = Prefab("scorePopup");
-        Add<TextMeshPro>(game.scorePrefab);
+        game.scorePrefab.AddComponent<TextMeshPro>();
         game.score = Label("score", "0");
         game.timer = Label("timer", "");
 
-        game.traceLine = Add<LineController>(new GameObject("trace"));
-        Add<AudioSource>(game.traceLine.gameObject);
-        Add<LineRenderer>(game.traceLine.gameObject);
+        game.traceLine = new GameObject("trace").AddComponent<LineController>();
+        game.traceLine.gameObject.AddComponent<AudioSource>();
+        game.traceLine.gameObject.AddComponent<LineRenderer>();
         game.traceLine.lineDot = Prefab("dot");
-        game.traceLine.lineStart = Add<SpriteRenderer>(new GameObject("lineStart")).gameObject;
-        game.traceLine.lineEnd = Add<SpriteRenderer>(new GameObject("lineEnd")).gameObject;
+        game.traceLine.lineStart = new GameObject("lineStart").AddComponent<SpriteRenderer>().gameObject;
+        game.traceLine.lineEnd = new GameObject("lineEnd").AddComponent<SpriteRenderer>().gameObject;
 
         game.pauseMenu = new GameObject("pause");
-        Add<Animator>(game.pauseMenu);
-        game._firstGameAnimator = Add<Animator>(new GameObject("intro"));
+        game.pauseMenu.AddComponent<Animator>();
+        game._firstGameAnimator = new GameObject("intro").AddComponent<Animator>();
         game.endGameMenu = new GameObject("endMenu");
-        game._endGameAnimator = Add<Animator>(game.endGameMenu);
+        game._endGameAnimator = game.endGameMenu.AddComponent<Animator>();
         // In the order EndGame reads them.
         foreach (string name in new[] { "totalTime", "pieces", "chains", "totalScore" })
         {
             GameObject text = new GameObject(name);
             text.transform.parent = game.endGameMenu.transform;
-            Add<TextMeshProUGUI>(text);
+            text.AddComponent<TextMeshProUGUI>();
         }
         Preloader();
-        Add<MoveToBtn>(new GameObject("moveTo"));
+        new GameObject("moveTo").AddComponent<MoveToBtn>();
     }
-
-    static T Add<T>(GameObject gameObject) where T : Component, new() => gameObject.AddComponent<T>();
 
     static Sprite[] Sprites(params string[] names) => names.Select(n => new Sprite { name = n }).ToArray();
 
     /// <summary>A sprite object kept out of the scene, for Instantiate to copy.</summary>
     static GameObject Prefab(string name)
     {
-        GameObject prefab = Add<SpriteRenderer>(new GameObject(name)).gameObject;
+        GameObject prefab = new GameObject(name).AddComponent<SpriteRenderer>().gameObject;
         Engine.objects.Remove(prefab);
         return prefab;
     }
@@ -103,9 +103,9 @@ public static class Scenes
     static Text Label(string name, string text)
     {
         GameObject label = new GameObject(name);
-        Add<RectTransform>(label);
-        Add<Animator>(label);
-        Text component = Add<Text>(label);
+        label.AddComponent<RectTransform>();
+        label.AddComponent<Animator>();
+        Text component = label.AddComponent<Text>();
         component.text = text;
         return component;
     }
@@ -113,16 +113,16 @@ public static class Scenes
     static GameObject Button(string name, Transform parent)
     {
         GameObject button = new GameObject(name);
-        Add<RectTransform>(button);
-        Add<Image>(button).sprite = new Sprite { name = name };
-        Add<UIBtnResize>(button);
+        button.AddComponent<RectTransform>();
+        button.AddComponent<Image>().sprite = new Sprite { name = name };
+        button.AddComponent<UIBtnResize>();
         button.transform.parent = parent;
         return button;
     }
 
     static void Preloader()
     {
-        ScenesPreloader preloader = Add<ScenesPreloader>(new GameObject("preloader"));
-        preloader.anim = Add<Animator>(preloader.gameObject);
+        ScenesPreloader preloader = new GameObject("preloader").AddComponent<ScenesPreloader>();
+        preloader.anim = preloader.gameObject.AddComponent<Animator>();
     }
 }
