@@ -76,11 +76,14 @@ public static class Program
 
     static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
 
+    /// <summary>The chips on the board, leaving out those tagged "destroyed" that are still shrinking.</summary>
+    public static Cell[] Chips() => Engine.objects.Where(g => g.tag != "destroyed").Select(g => g.GetComponent<Cell>()).Where(c => c != null).ToArray();
+
     /// <summary>Prints the board, the texts, the UI sprites and the animators of the current scene.</summary>
     static void Show()
     {
         Console.WriteLine("Scene " + Engine.scene + ", mode " + GameParams.Instance.gameType);
-        Cell[] chips = Engine.objects.Where(g => g.tag != "destroyed").Select(g => g.GetComponent<Cell>()).Where(c => c != null).ToArray();
+        Cell[] chips = Chips();
         float[] columns = chips.Select(c => c.transform.position.x).Distinct().OrderBy(x => x).ToArray();
         if (chips.Length > 0)
             Console.WriteLine("chips (kind and bonus), columns at x = " + string.Join(" ", columns));

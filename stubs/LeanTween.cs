@@ -10,8 +10,9 @@ public class LTDescr
 {
     internal Func<Vector3> get;
     internal Action<Vector3> set;
-    internal Vector3 from, to;
+    internal Vector3 to;
     internal float time;
+    Vector3 from;
     float delay, passed;
     bool started;
     int loops = 1;

@@ -41,9 +41,7 @@ public class GameTests
         Run("wait 3");
     }
 
-    static Cell[] Chips() => Engine.objects.Select(g => g.GetComponent<Cell>()).Where(c => c != null && c.gameObject.tag != "destroyed").ToArray();
-
-    static Cell At(int column, int row) => Chips().Single(c => c.transform.position == new Vector3(55 * column, 55 * row + 10, -2));
+    static Cell At(int column, int row) => Program.Chips().Single(c => c.transform.position == new Vector3(55 * column, 55 * row + 10, -2));
 
     static void BoardIsFull() => Assert.All(Enumerable.Range(0, 63), k => At(k % 7, k / 7));
 
@@ -114,7 +112,7 @@ public class GameTests
     public void RefillFollowsTheMode(string mode)
     {
         Round(mode);
-        Cell[] before = Chips();
+        Cell[] before = Program.Chips();
         Cell above = At(0, 2);
         Chain(new[] { "", "", "" }, (0, 1), (1, 1), (2, 1));
         Run("wait 3");
