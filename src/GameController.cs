@@ -323,7 +323,7 @@ public class GameController : MonoBehaviour
                 {
                     multi *= 3;
                 }
-                else if (cellClass.bonus == "t15")
+                else if (cellClass.bonus == "t15" && time > 0f)
                 {
                     time += 15f;
                     // totalTime keeps the bonus separately because time itself counts down.
@@ -331,7 +331,7 @@ public class GameController : MonoBehaviour
                     timerAnimator.SetTrigger("anim1");
                     timeAudio.Play();
                 }
-                else if (cellClass.bonus == "t30")
+                else if (cellClass.bonus == "t30" && time > 0f)
                 {
                     time += 30f;
                     totalTime += 30f;
@@ -436,7 +436,8 @@ public class GameController : MonoBehaviour
     }
 
     void EndGame() {
-        // Scores any chain still being dragged when time ran out.
+        // Scores any chain still being dragged when time ran out. Its time bonuses come too late and are
+        // not added, so the round stays over.
         endSearch();
         _endGameAnimator.SetBool("pause",true);
         _endGameAnimator.SetTrigger("play");

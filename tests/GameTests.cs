@@ -136,8 +136,11 @@ public class GameTests
         Social.localUser.Authenticate(success => { });
         GameController.playSesionCount = 1;
         Round("nofalling");
-        Chain(new[] { "", "", "" }, (0, 0), (1, 0), (2, 0));
-        Run("wait 90");
+        foreach (Cell cell in new[] { At(0, 0), At(1, 0), At(2, 0) })
+            cell.type = 0;
+        At(2, 0).bonus = "t15";
+        // Time runs out mid-drag: the chain scores, but its time bonus comes too late to reopen the round.
+        Run("down 0 10", "move 55 10", "move 110 10", "wait 110");
         Assert.Equal(new[] { "01:30", "3", "1", "60" }, new[] { "totalTime", "pieces", "chains", "totalScore" }.Select(Text));
         Assert.Equal(new long[] { 60 }, Social.scores[GPGSIds.leaderboard_static_cookie]);
         Assert.DoesNotContain("Ad shown", printed.ToString());
