@@ -45,7 +45,7 @@ public class GameTests
 
     static void BoardIsFull() => Assert.All(Enumerable.Range(0, 63), k => At(k % 7, k / 7));
 
-    /// <summary>Gives the chips one kind and the bonuses, then drags through them and lets go.</summary>
+    /// <summary>Gives the chips one kind and the bonuses, then drags through them, still holding on.</summary>
     static void Chain(string[] bonuses, params (int column, int row)[] cells)
     {
         for (int i = 0; i < cells.Length; i++)
@@ -53,7 +53,7 @@ public class GameTests
             At(cells[i].column, cells[i].row).type = 0;
             At(cells[i].column, cells[i].row).bonus = bonuses[i];
         }
-        Run(cells.Select((c, i) => (i == 0 ? "down " : "move ") + 55 * c.column + " " + (55 * c.row + 10)).Append("up").ToArray());
+        Run(cells.Select((c, i) => (i == 0 ? "down " : "move ") + 55 * c.column + " " + (55 * c.row + 10)).ToArray());
     }
 
     static string Text(string name) => GameObject.Find(name).GetComponent<Text>()?.text ?? GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
@@ -95,7 +95,7 @@ public class GameTests
     {
         Round("falling");
         Chain(new[] { "x2", "x3", "t15" }, (0, 0), (1, 0), (2, 0));
-        Run("wait 3");
+        Run("up", "wait 3");
         Assert.Equal("360", Text("score"));
         GameObject chip = UnityEngine.Object.Instantiate(GameObject.Find("game").GetComponent<GameController>().chipsPrefab);
         chip.GetComponent<Cell>().init(true);
@@ -115,7 +115,7 @@ public class GameTests
         Cell[] before = Program.Chips();
         Cell above = At(0, 2);
         Chain(new[] { "", "", "" }, (0, 1), (1, 1), (2, 1));
-        Run("wait 3");
+        Run("up", "wait 3");
         BoardIsFull();
         if (mode == "falling")
         {
@@ -136,11 +136,9 @@ public class GameTests
         Social.localUser.Authenticate(success => { });
         GameController.playSesionCount = 1;
         Round("nofalling");
-        foreach (Cell cell in new[] { At(0, 0), At(1, 0), At(2, 0) })
-            cell.type = 0;
-        At(2, 0).bonus = "t15";
         // Time runs out mid-drag: the chain scores, but its time bonus comes too late to reopen the round.
-        Run("down 0 10", "move 55 10", "move 110 10", "wait 110");
+        Chain(new[] { "", "", "t15" }, (0, 0), (1, 0), (2, 0));
+        Run("wait 110");
         Assert.Equal(new[] { "01:30", "3", "1", "60" }, new[] { "totalTime", "pieces", "chains", "totalScore" }.Select(Text));
         Assert.Equal(new long[] { 60 }, Social.scores[GPGSIds.leaderboard_static_cookie]);
         Assert.DoesNotContain("Ad shown", printed.ToString());
