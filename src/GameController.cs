@@ -149,10 +149,10 @@ public class GameController : MonoBehaviour
         {
             for (int j = 0; j < desk_height; j++)
             {
-                GameObject Cell = Instantiate(fieldPrefab);
-                Cell.transform.position = new Vector3(cell_size * i + 1, cell_size * j + field_offset, 0);
-                Cell.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, Random.Range(0.1f, 0.4f));
-                Cell.transform.parent = fieldLayer.transform;
+                GameObject fieldCell = Instantiate(fieldPrefab);
+                fieldCell.transform.position = new Vector3(cell_size * i + 1, cell_size * j + field_offset, 0);
+                fieldCell.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, Random.Range(0.1f, 0.4f));
+                fieldCell.transform.parent = fieldLayer.transform;
 
                 addNewCell(i, j, false);
             }
@@ -198,34 +198,33 @@ public class GameController : MonoBehaviour
     /// y = 1000. Otherwise it grows in place.
     /// </summary>
     void addNewCell(int i, int j, bool bonus) {
-        GameObject Cell = Instantiate(chipsPrefab);
-        Cell.GetComponent<Cell>().init(bonus);
+        GameObject cell = Instantiate(chipsPrefab);
+        cell.GetComponent<Cell>().init(bonus);
 
         if (GameParams.Instance.gameType == "falling")
         {
-            Cell.transform.position = new Vector3(cell_size * i, 1000, -2f);
+            cell.transform.position = new Vector3(cell_size * i, 1000, -2f);
 
-            // This local shadows the round timer. Later slots take longer: i = 2, j = 3 gives 1.0
-            // to 1.2 s.
-            float time = 0.5f + 0.1f * j + 0.1f * i + Random.Range(0, 0.2f);
+            // Later slots take longer: i = 2, j = 3 gives 1.0 to 1.2 s.
+            float animTime = 0.5f + 0.1f * j + 0.1f * i + Random.Range(0, 0.2f);
 
-            LeanTween.moveY(Cell, cell_size * j + field_offset, time).setEase(LeanTweenType.easeOutBounce).setDelay(addChipDelay + Random.Range(0, 0.2f));
-            LeanTween.scale(Cell, new Vector3(0.8f, 1.2f, 1f), time * 0.3f).setEase(LeanTweenType.easeInElastic).setDelay(addChipDelay).setOnComplete(() => {
-                LeanTween.scale(Cell, new Vector3(1f, 1f, 1f), time * 0.8f).setEase(LeanTweenType.easeOutElastic);
+            LeanTween.moveY(cell, cell_size * j + field_offset, animTime).setEase(LeanTweenType.easeOutBounce).setDelay(addChipDelay + Random.Range(0, 0.2f));
+            LeanTween.scale(cell, new Vector3(0.8f, 1.2f, 1f), animTime * 0.3f).setEase(LeanTweenType.easeInElastic).setDelay(addChipDelay).setOnComplete(() => {
+                LeanTween.scale(cell, new Vector3(1f, 1f, 1f), animTime * 0.8f).setEase(LeanTweenType.easeOutElastic);
             });
         }
         else {
-            Cell.transform.position = new Vector3(cell_size * i, cell_size * j + field_offset, -2f);
-            Cell.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
+            cell.transform.position = new Vector3(cell_size * i, cell_size * j + field_offset, -2f);
+            cell.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
 
-            float time = 0.5f + 0.1f * j + 0.1f * i + Random.Range(0, 0.2f);
+            float animTime = 0.5f + 0.1f * j + 0.1f * i + Random.Range(0, 0.2f);
 
-            LeanTween.scale(Cell, new Vector3(1f, 1f, 1f), time).setEase(LeanTweenType.easeOutBounce).setDelay(addChipDelay + Random.Range(0.1f, 0.2f));
+            LeanTween.scale(cell, new Vector3(1f, 1f, 1f), animTime).setEase(LeanTweenType.easeOutBounce).setDelay(addChipDelay + Random.Range(0.1f, 0.2f));
 
         }
 
         // Overwrites the slot, so the previous chip must already be removed or moved.
-        chip_array[i, j] = Cell;
+        chip_array[i, j] = cell;
     }
 
     void Update()
@@ -580,15 +579,15 @@ public class GameController : MonoBehaviour
             else {
                 // Without falling, each cleared slot is refilled in place, scanning from the top
                 // row down.
-                for (int tmp_j = desk_height - 1; tmp_j >= 0; tmp_j--) {
-                    if (chip_array[i, tmp_j].tag == "destroyed") {
+                for (int j = desk_height - 1; j >= 0; j--) {
+                    if (chip_array[i, j].tag == "destroyed") {
                         if (bonus && bonusCell == destroyLine)
                         {
-                            addNewCell(i, tmp_j, true);
+                            addNewCell(i, j, true);
                         }
                         else
                         {
-                            addNewCell(i, tmp_j, false);
+                            addNewCell(i, j, false);
                         }
                         destroyLine--;
                     }
