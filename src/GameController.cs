@@ -87,14 +87,10 @@ public class GameController : MonoBehaviour
     /// </summary>
     protected float cellDist(Vector3 cell1, Vector3 cell2)
     {
-        float result;
-
         float x = cell1.x - cell2.x;
         float y = cell1.y - cell2.y;
 
-        result = Mathf.Sqrt(x * x + y * y);
-
-        return result;
+        return Mathf.Sqrt(x * x + y * y);
     }
 
     void Start()
@@ -345,7 +341,7 @@ public class GameController : MonoBehaviour
             destroyLine = line.Count;
             // Triangular scoring: n·(n+1)/2·10, so 3 chips give 60 and 5 give 150. n·(n+1) is
             // always even, so the integer division is exact.
-            float line_score = (line.Count * (line.Count + 1) / 2 * 10);
+            float line_score = line.Count * (line.Count + 1) / 2 * 10;
             // The session total updates at once. The on-screen score only catches up when the
             // popup animation finishes.
             sesion_score += line_score*multi;
@@ -370,7 +366,7 @@ public class GameController : MonoBehaviour
                         // Adds to the current text rather than setting a total, so overlapping
                         // popups that land in any order still sum correctly. score.text must hold
                         // an integer.
-                        score.text = ((int.Parse(score.text) + line_score)).ToString();
+                        score.text = (int.Parse(score.text) + line_score).ToString();
                         scoreAnimator.SetTrigger("anim1");
                         Destroy(_score);
                     });
@@ -379,7 +375,7 @@ public class GameController : MonoBehaviour
             else {
                 LeanTween.scale(_score, new Vector3(2.5f, 2.5f, 2.5f), 0.4f).setEase(LeanTweenType.easeOutBounce).setOnComplete(() => {
                     GameObject _multi = Instantiate(scorePrefab);
-                    _multi.transform.position = _score.transform.position + Vector3.forward * (-1);
+                    _multi.transform.position = _score.transform.position + Vector3.forward * -1;
                     TextMeshPro tmp = _multi.GetComponent<TextMeshPro>();
                     tmp.text = "x" + multi.ToString();
                     tmp.color = new Color(0.95f, 0.05f, 0.07f, 1f);
@@ -395,7 +391,7 @@ public class GameController : MonoBehaviour
                         LeanTween.rotate(_score, new Vector3(0, 0, 180), 0.25f).setDelay(0.3f).setLoopCount(3);
                         LeanTween.scale(_score, new Vector3(1f, 1f, 1f), 0.5f).setDelay(0.3f);
                         LeanTween.move(_score, score.transform.position, 0.75f).setDelay(0.3f).setOnComplete(() => {
-                            score.text = ((int.Parse(score.text) + line_score * multi)).ToString();
+                            score.text = (int.Parse(score.text) + line_score * multi).ToString();
                             scoreAnimator.SetTrigger("anim1");
                             Destroy(_score);
                         });
@@ -506,8 +502,8 @@ public class GameController : MonoBehaviour
         bool bonus = false;
         // A bonus needs a roll of at least 90 - (n - 3). A 3-chip chain gives a 10% chance and an
         // 8-chip chain 15%.
-        float chance = 90f - ((int)destroyLine - 3);
-        int bonusCell = (-1);
+        float chance = 90f - (destroyLine - 3);
+        int bonusCell = -1;
         if (Random.Range(0f, 100f)>=chance)
         {
             bonus = true;

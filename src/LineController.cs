@@ -79,7 +79,7 @@ public class LineController : MonoBehaviour
         lineStart.transform.position = new Vector3(-300, -300, -10);
         for (int i = lineLayer.transform.childCount-1; i >= 0; i--)
         {
-            lineLayer.transform.GetChild(i).gameObject.transform.position=new Vector3(-300, -300, -10);
+            lineLayer.transform.GetChild(i).position=new Vector3(-300, -300, -10);
         }
     }
 }
